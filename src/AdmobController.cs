@@ -136,10 +136,18 @@ public class AdmobController : MonoBehaviour {
 
     public void ShowAdBanner()
     {
+        if (PlayerPrefs.GetInt(KeyString.KEY_REMOVE_ADS, 0) == 0)
+        {
+            RequestBanner();
+        }
     }
 
     public void HideAdBanner()
     {
+        if (bannerView != null)
+        {
+            bannerView.Hide();
+        }
     }
 
     public bool IsRewardVideoLoaded()
@@ -172,7 +180,7 @@ public class AdmobController : MonoBehaviour {
         }
     }
 
-    public void ShowRewardVideo(RewardVideoType type, GameObject objectReward)
+    public void ShowRewardVideo(RewardVideoType type, GameObject objectReward = null)
     {
         if (Application.isEditor)
         {

@@ -1,4 +1,3 @@
-using GameUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

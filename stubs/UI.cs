@@ -38,6 +38,14 @@ namespace UnityEngine.Events
     }
 }
 
+namespace UnityEngine
+{
+    public class CanvasGroup : Component
+    {
+        public float alpha = 1f;
+    }
+}
+
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData
@@ -72,10 +80,5 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public Events.UnityEvent onClick = new Events.UnityEvent();
-    }
-
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1f;
     }
 }

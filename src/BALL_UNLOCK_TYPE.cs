@@ -1,0 +1,5 @@
+public enum BALL_UNLOCK_TYPE
+{
+    BUY,
+    WATCH_AD
+}

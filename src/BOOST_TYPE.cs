@@ -1,0 +1,8 @@
+public enum BOOST_TYPE
+{
+    LIGHTING,
+    ADDBALL,
+    REMOVE_BOTTOM_LINE,
+    PLACE_4_RAYS,
+    IRONBLOCK
+}

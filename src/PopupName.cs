@@ -1,0 +1,12 @@
+public enum PopupName
+{
+    PopupMainMenu,
+    PopupShop,
+    PopupStarterPack,
+    PopupContinue,
+    PopupFailed,
+    PopupResult,
+    PopupDailyGift,
+    PopupWaiting,
+    PopupHowToPlay
+}

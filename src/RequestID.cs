@@ -1,0 +1,5 @@
+public enum RequestID
+{
+    RQ_GETUSER,
+    RQ_CREATEUSER
+}

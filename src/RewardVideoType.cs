@@ -1,0 +1,7 @@
+public enum RewardVideoType
+{
+    GET_DIAMOND,
+    CONTINUE,
+    UNLOCK_BALL,
+    UNLOCK_LEVEL
+}
