@@ -277,6 +277,7 @@ public class GManager : MonoBehaviour
     private void Win()
     {
         playing = false;
+        ballAnchor.gameObject.SetActive(false);
         bottomBar.SetState(-1);
         UIManager.Instance.ShowPopupWithDelay(PopupName.PopupResult, 0.5f);
     }

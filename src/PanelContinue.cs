@@ -43,7 +43,8 @@ public class PanelContinue : MonoBehaviour
             else
             {
                 // Not enough gems: send the player to the starter offer if it is still available,
-                // otherwise to the shop.
+                // otherwise to the shop, and leave this popup's buttons working for the return.
+                pressed = false;
                 if (GManager.Instance.playerInfo.IsOfferAvailable())
                 {
                     UIManager.Instance.ShowPopup(PopupName.PopupStarterPack);
