@@ -97,6 +97,26 @@ public class GManager : MonoBehaviour
             UIManager.Instance.ShowPopup(PopupName.PopupDailyGift);
             panelDailyGift.Setup(playerInfo.m_DailyGiftCount % 7 + 1);
         }
+        StartCoroutine(coRequestProfile());
+    }
+
+    /// <summary>
+    /// Asks the user server for this device's profile (a further one is taken over) and creates
+    /// it when there is none.
+    /// </summary>
+    private IEnumerator coRequestProfile()
+    {
+        PlayerInfo.UnityCallBack getUser = new PlayerInfo.UnityCallBack(RequestID.RQ_GETUSER);
+        ProfileServer.GetUser(playerInfo.GetUniqueID(), getUser.OnSuccess, getUser.OnException);
+        while (!getUser.finished)
+        {
+            yield return null;
+        }
+        if (!getUser.success)
+        {
+            PlayerInfo.UnityCallBack createUser = new PlayerInfo.UnityCallBack(RequestID.RQ_CREATEUSER);
+            ProfileServer.CreateUser(playerInfo.GetUniqueID(), playerInfo.ToJsonString(), createUser.OnSuccess, createUser.OnException);
+        }
     }
 
     private void Update()

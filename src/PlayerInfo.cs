@@ -28,6 +28,7 @@ public class PlayerInfo : MonoBehaviour
             {
                 case RequestID.RQ_GETUSER:
                     DebugLog.Log("Get User Success");
+                    GManager.Instance.playerInfo.SyncData(data);
                     break;
                 case RequestID.RQ_CREATEUSER:
                     DebugLog.Log("Create User Success");
