@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -404,7 +403,4 @@ public class GameScene
         howTo.buttonNext = Click("NextPage", panel.transform, howTo.OnNext);
         CloseButton("CloseHowToPlay", panel, ui, PopupName.PopupHowToPlay);
     }
-
-    /// <summary>Whether a banner ad is on screen.</summary>
-    public static bool BannerShowing => BannerView.AnyShowing;
 }

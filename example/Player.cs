@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -166,7 +167,7 @@ public class Player
             Describe(scene.gameBar, text);
         }
         Describe(scene.topBar, text);
-        text.AppendLine("  banner ad: " + (GameScene.BannerShowing ? "showing" : "none"));
+        text.AppendLine("  banner ad: " + (BannerView.AnyShowing ? "showing" : "none"));
         return text.ToString();
     }
 

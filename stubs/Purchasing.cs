@@ -91,8 +91,6 @@ namespace UnityEngine.Purchasing
     {
         internal List<Product> list = new List<Product>();
 
-        public Product[] all => list.ToArray();
-
         public Product WithID(string id) => list.FirstOrDefault(p => p.definition.id == id);
     }
 
