@@ -132,9 +132,12 @@ public class GManager : MonoBehaviour
     /// </summary>
     public void LoadMap(int map)
     {
-        while (mapCount == 0 || Resources.Load<TextAsset>("Maps/" + (mapCount + 1)) != null)
+        if (mapCount == 0)
         {
-            mapCount++;
+            while (Resources.Load<TextAsset>("Maps/" + (mapCount + 1)) != null)
+            {
+                mapCount++;
+            }
         }
         string text = Resources.Load<TextAsset>("Maps/" + ((map - 1) % mapCount + 1)).text;
         string[] lines = text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
