@@ -369,9 +369,9 @@ public class GManager : MonoBehaviour
                 AddBall(numBall);
                 break;
             case BOOST_TYPE.REMOVE_BOTTOM_LINE:
-                if (Board.Instance.blocks.Count > 0)
+                if (Board.Instance.HasNormalBlock())
                 {
-                    Board.Instance.ExplodeH(Board.Instance.blocks.Min(b => b.y), 999);
+                    Board.Instance.ExplodeH(Board.Instance.blocks.Where(Board.IsNormal).Min(b => b.y), 999);
                 }
                 break;
             case BOOST_TYPE.PLACE_4_RAYS:

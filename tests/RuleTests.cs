@@ -125,8 +125,9 @@ public class RuleTests : GameTest
         Lay("2:99 0 0 0 0 0 0", "0 3:5 0 0 0 0 21", "4:1 4:1 0 0 0 0 0");
         Game.DoBoost(BOOST_TYPE.LIGHTING);
         Assert.Equal(new[] { 98, 4 }, Board.blocks.Select(b => b.GetCount()).ToArray());
+        Board.AddBlock(21, 6, Board.firstRow, 1);
         Game.DoBoost(BOOST_TYPE.REMOVE_BOTTOM_LINE);
-        Assert.Equal(new[] { 2 }, Board.blocks.Select(b => b.id).ToArray());
+        Assert.Equal(new[] { 2, 21 }, Board.blocks.Select(b => b.id).ToArray());
         Game.DoBoost(BOOST_TYPE.PLACE_4_RAYS);
         Assert.Equal(4, Board.blocks.Count(b => b.id >= 18 && b.id <= 20 && b.y < Board.visibleRows));
         Game.DoBoost(BOOST_TYPE.IRONBLOCK);
