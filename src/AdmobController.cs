@@ -2,7 +2,8 @@ using UnityEngine;
 using GoogleMobileAds.Api;
 
 /// <summary>
-/// Singleton kept across scene loads; the most recently awakened copy becomes Instance.
+/// Singleton kept across scene loads; the first awakened copy stays Instance, and a copy made by
+/// loading the scene again goes at once, so the video events keep one subscriber.
 /// </summary>
 public class AdmobController : MonoBehaviour {
     private static AdmobController m_sInstnace;
@@ -17,6 +18,11 @@ public class AdmobController : MonoBehaviour {
 
     void Awake()
     {
+        if (m_sInstnace && m_sInstnace != this)
+        {
+            Destroy(this);
+            return;
+        }
         m_sInstnace = this;
         DontDestroyOnLoad(this);
         InitAds();
@@ -157,7 +163,8 @@ public class AdmobController : MonoBehaviour {
 
     public void CheckRewardVideo()
     {
-        if(IsRewardVideoLoaded() == false)
+        // Before InitAds has reached the network there is no video to load yet; InitAds loads it.
+        if(rewardBasedVideo != null && IsRewardVideoLoaded() == false)
         {
             RequestRewardVideo();
         }
@@ -182,6 +189,11 @@ public class AdmobController : MonoBehaviour {
 
     public void ShowRewardVideo(RewardVideoType type, GameObject objectReward = null)
     {
+        // Type and object are stored first so the editor's reward and the rewarded callback grant
+        // what this call asks for.
+        currentRewardType = type;
+        cureentRewardObject = objectReward;
+
         if (Application.isEditor)
         {
             OnRewardVideoCompleted();
@@ -189,9 +201,6 @@ public class AdmobController : MonoBehaviour {
 
         if (rewardBasedVideo != null && IsRewardVideoLoaded())
         {
-            // Type and object are stored before Show so the rewarded callback knows what to grant.
-            currentRewardType = type;
-            cureentRewardObject = objectReward;
             rewardBasedVideo.Show();
         }
     }

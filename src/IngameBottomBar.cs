@@ -27,8 +27,9 @@ public class IngameBottomBar : MonoBehaviour
     {
         go.SetActive(true);
 
-        // The current position is the resting target, so the bar starts 5 units lower and rises
-        // back over 0.2 seconds.
+        // A rise still running is finished first, so the current position is the resting target;
+        // the bar starts 5 units lower and rises back over 0.2 seconds.
+        LeanTween.cancel(go, true);
         Vector3 pos = go.transform.position;
         Vector3 posHidden = pos;
         posHidden.y -= 5f;

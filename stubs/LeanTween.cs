@@ -58,6 +58,19 @@ public static class LeanTween
     /// <summary>Drops the object's tweens without completing them.</summary>
     public static void cancel(GameObject gameObject) => tweens.RemoveAll(t => t.target == gameObject);
 
+    /// <summary>Drops the object's tweens; with callOnComplete, each one's completion runs.</summary>
+    public static void cancel(GameObject gameObject, bool callOnComplete)
+    {
+        foreach (LTDescr tween in tweens.Where(t => t.target == gameObject).ToList())
+        {
+            tweens.Remove(tween);
+            if (callOnComplete)
+            {
+                tween.onComplete?.Invoke();
+            }
+        }
+    }
+
     internal static void Advance(float dt)
     {
         foreach (LTDescr tween in tweens.ToList().Where(t => tweens.Contains(t)))

@@ -180,6 +180,7 @@ public class JobTests : GameTest
         Do("click WatchBall3");
         Assert.Equal(3, Info.m_UsingBall);
         Assert.Equal(1, Info.GetBallUnlocked(3));
+        new GameObject("Managers").AddComponent<AdmobController>();
         Do("click UseBall2", "click Gems", "click WatchVideo");
         Assert.Equal(2, Info.m_UsingBall);
         Assert.Equal(5280, Info.m_Diamond);
