@@ -56,7 +56,7 @@ public static class LeanTween
     }
 
     /// <summary>Drops the object's tweens without completing them.</summary>
-    public static void cancel(GameObject gameObject) => tweens.RemoveAll(t => t.target == gameObject);
+    public static void cancel(GameObject gameObject) => cancel(gameObject, false);
 
     /// <summary>Drops the object's tweens; with callOnComplete, each one's completion runs.</summary>
     public static void cancel(GameObject gameObject, bool callOnComplete)
