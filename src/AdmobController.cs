@@ -6,24 +6,24 @@ using GoogleMobileAds.Api;
 /// loading the scene again goes at once, so the video events keep one subscriber.
 /// </summary>
 public class AdmobController : MonoBehaviour {
-    private static AdmobController m_sInstnace;
+    private static AdmobController m_sInstance;
 
     public static AdmobController Instance
     {
         get
         {
-            return m_sInstnace;
+            return m_sInstance;
         }
     }
 
     void Awake()
     {
-        if (m_sInstnace && m_sInstnace != this)
+        if (m_sInstance && m_sInstance != this)
         {
             Destroy(this);
             return;
         }
-        m_sInstnace = this;
+        m_sInstance = this;
         DontDestroyOnLoad(this);
         InitAds();
     }
@@ -60,7 +60,7 @@ public class AdmobController : MonoBehaviour {
     private RewardBasedVideoAd rewardBasedVideo;
 
     private RewardVideoType currentRewardType;
-    private GameObject cureentRewardObject;
+    private GameObject currentRewardObject;
 
     void RequestBanner()
     {
@@ -192,7 +192,7 @@ public class AdmobController : MonoBehaviour {
         // Type and object are stored first so the editor's reward and the rewarded callback grant
         // what this call asks for.
         currentRewardType = type;
-        cureentRewardObject = objectReward;
+        currentRewardObject = objectReward;
 
         if (Application.isEditor)
         {
@@ -214,9 +214,9 @@ public class AdmobController : MonoBehaviour {
         switch (currentRewardType)
         {
             case RewardVideoType.GET_DIAMOND:
-                if (cureentRewardObject != null)
+                if (currentRewardObject != null)
                 {
-                    GameObject go = (GameObject)SimplePool.Spawn("EffectDiamondAdd", cureentRewardObject.transform.position, Quaternion.identity);
+                    GameObject go = (GameObject)SimplePool.Spawn("EffectDiamondAdd", currentRewardObject.transform.position, Quaternion.identity);
                     go.transform.SetParent(PlayScene.Instance.gameObject.transform);
                     go.transform.localScale = new Vector3(1, 1, 1);
                     go.GetComponent<AddDiamondEffect>().Setup(30);
@@ -228,9 +228,9 @@ public class AdmobController : MonoBehaviour {
                 PlayScene.Instance.panelContinue.OnContinueAdComplete();
                 break;
             case RewardVideoType.UNLOCK_BALL:
-                if (cureentRewardObject != null)
+                if (currentRewardObject != null)
                 {
-                    cureentRewardObject.GetComponent<ShopBallItem>().OnWatchAdComplete();
+                    currentRewardObject.GetComponent<ShopBallItem>().OnWatchAdComplete();
                 }
                 break;
         }

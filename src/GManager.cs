@@ -201,7 +201,7 @@ public class GManager : MonoBehaviour
         aiming = true;
     }
 
-    public void OnCancleSlide()
+    public void OnCancelSlide()
     {
         aiming = false;
     }

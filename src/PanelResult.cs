@@ -29,8 +29,8 @@ public class PanelResult : MonoBehaviour
 
         int level = GManager.Instance.currentMap;
         textLevel.text = "Stage - " + level;
-        int rewardProgess = GManager.Instance.playerInfo.m_RewardProgress;
-        imageRewardProgress.fillAmount = rewardProgess / 100f;
+        int rewardProgress = GManager.Instance.playerInfo.m_RewardProgress;
+        imageRewardProgress.fillAmount = rewardProgress / 100f;
         // The buttons stay locked until coSetup has finished saving, so leaving early cannot skip
         // the save.
         buttonNext.interactable = false;
@@ -49,8 +49,8 @@ public class PanelResult : MonoBehaviour
     private IEnumerator coSetup()
     {
         yield return new WaitForSeconds(0.6f);
-        int rewardProgess = GManager.Instance.playerInfo.m_RewardProgress;
-        int allSar = GManager.Instance.playerInfo.m_Star;
+        int rewardProgress = GManager.Instance.playerInfo.m_RewardProgress;
+        int allStar = GManager.Instance.playerInfo.m_Star;
         int star = GManager.Instance.star;
         int infoCurrentLevel = GManager.Instance.playerInfo.m_CurrentLevel;
         int oldStar = GManager.Instance.playerInfo.GetStarLevel(GManager.Instance.currentMap);
@@ -80,9 +80,9 @@ public class PanelResult : MonoBehaviour
                 {
                     // Each new star adds 1 percent. It pays 50 gems at 50 and 100 gems at 100,
                     // then wraps to 0.
-                    rewardProgess++;
-                    imageRewardProgress.fillAmount = rewardProgess / 100f;
-                    if (rewardProgess == 50)
+                    rewardProgress++;
+                    imageRewardProgress.fillAmount = rewardProgress / 100f;
+                    if (rewardProgress == 50)
                     {
                         GameObject effectFirst = SimplePool.Spawn("EffectDiamondAdd", diamond50.transform.position, Quaternion.identity);
                         effectFirst.transform.SetParent(PlayScene.Instance.gameObject.transform);
@@ -90,16 +90,16 @@ public class PanelResult : MonoBehaviour
                         effectFirst.GetComponent<AddDiamondEffect>().Setup(50);
                         GManager.Instance.AddDiamond(50);
                     }
-                    if (rewardProgess == 100)
+                    if (rewardProgress == 100)
                     {
                         GameObject effectFirst = SimplePool.Spawn("EffectDiamondAdd", diamond100.transform.position, Quaternion.identity);
                         effectFirst.transform.SetParent(PlayScene.Instance.gameObject.transform);
                         effectFirst.transform.localScale = new Vector3(1f, 1f, 1f);
                         effectFirst.GetComponent<AddDiamondEffect>().Setup(100);
                         GManager.Instance.AddDiamond(100);
-                        rewardProgess = 0;
+                        rewardProgress = 0;
                     }
-                    GManager.Instance.playerInfo.m_RewardProgress = rewardProgess;
+                    GManager.Instance.playerInfo.m_RewardProgress = rewardProgress;
                     starEarnDown--;
                 }
             }
@@ -111,8 +111,8 @@ public class PanelResult : MonoBehaviour
         // Save star
         if (starEarn > 0)
         {
-            allSar += starEarn;
-            GManager.Instance.playerInfo.m_Star = allSar;
+            allStar += starEarn;
+            GManager.Instance.playerInfo.m_Star = allStar;
             // Beating the frontier level unlocks the next one; replays of older levels do not move
             // it back.
             if (GManager.Instance.currentMap + 1 > infoCurrentLevel)

@@ -20,15 +20,15 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     private static IExtensionProvider m_StoreExtensionProvider;
 
-    private static Purchaser m_sInstnace;
+    private static Purchaser m_sInstance;
 
     public UnityAction OnPurchaseSuccess;
 
-    public static Purchaser Instance => m_sInstnace;
+    public static Purchaser Instance => m_sInstance;
 
     private void Awake()
     {
-        m_sInstnace = this;
+        m_sInstance = this;
     }
 
     private void Start()

@@ -91,7 +91,7 @@ public class ShopOnetimeItem : MonoBehaviour
         }
 
         // The offer counts as expired once the counter reaches its maximum.
-        return m_LifeRefillCounter.m_CurrentValue == m_LifeRefillCounter.m_MaxVlue;
+        return m_LifeRefillCounter.m_CurrentValue == m_LifeRefillCounter.m_MaxValue;
     }
     public string GetTimeToNextAddLife()
     {

@@ -16,7 +16,7 @@ public class SliderGun : MonoBehaviour, IPointerDownHandler, IPointerUpHandler  
             // following OnSlideUp gets false.
             if (mouseWorld.y > transform.position.y + 4)
             {
-                GManager.Instance.OnCancleSlide();
+                GManager.Instance.OnCancelSlide();
                 touched = false;
             }
             else

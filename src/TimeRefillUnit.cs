@@ -4,12 +4,12 @@ using UnityEngine;
 
 /// <summary>
 /// A value that fills up with time, saved under its key. Reset starts it now; once refillTime
-/// seconds have passed since then, m_CurrentValue reaches m_MaxVlue.
+/// seconds have passed since then, m_CurrentValue reaches m_MaxValue.
 /// </summary>
 public class TimeRefillUnit
 {
     public int m_CurrentValue;
-    public int m_MaxVlue;
+    public int m_MaxValue;
     private int m_RefillTime;
     private int m_StartValue;
     private string m_Key;
@@ -19,7 +19,7 @@ public class TimeRefillUnit
     public TimeRefillUnit(int refillTime, int maxValue, int currentValue, string key)
     {
         m_RefillTime = refillTime;
-        m_MaxVlue = maxValue;
+        m_MaxValue = maxValue;
         m_CurrentValue = m_StartValue = currentValue;
         m_Key = key;
     }
@@ -51,7 +51,7 @@ public class TimeRefillUnit
     {
         if (SecondsLeft() == 0)
         {
-            m_CurrentValue = m_MaxVlue;
+            m_CurrentValue = m_MaxValue;
         }
     }
 
@@ -60,7 +60,7 @@ public class TimeRefillUnit
     /// </summary>
     public string GetTimeToNextAdd(int parts, string fullText)
     {
-        if (m_CurrentValue >= m_MaxVlue)
+        if (m_CurrentValue >= m_MaxValue)
         {
             return fullText;
         }
