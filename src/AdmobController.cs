@@ -216,7 +216,7 @@ public class AdmobController : MonoBehaviour {
             case RewardVideoType.GET_DIAMOND:
                 if (currentRewardObject != null)
                 {
-                    GameObject go = (GameObject)SimplePool.Spawn("EffectDiamondAdd", currentRewardObject.transform.position, Quaternion.identity);
+                    GameObject go = SimplePool.Spawn("EffectDiamondAdd", currentRewardObject.transform.position, Quaternion.identity);
                     go.transform.SetParent(PlayScene.Instance.gameObject.transform);
                     go.transform.localScale = new Vector3(1, 1, 1);
                     go.GetComponent<AddDiamondEffect>().Setup(30);

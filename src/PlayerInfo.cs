@@ -88,7 +88,7 @@ public class PlayerInfo : MonoBehaviour
 
     private void SyncData(string data)
     {
-        if (!(data == string.Empty))
+        if (data != string.Empty)
         {
             DebugLog.Log("Sync Data : " + data);
             UserData userData = JsonUtility.FromJson<UserData>(data);
@@ -115,11 +115,11 @@ public class PlayerInfo : MonoBehaviour
                 PlayScene.Instance.panelMainMenu.Reload();
                 if (IsOfferAvailable())
                 {
-                    PlayScene.Instance.buttonOffer.SetActive(value: true);
+                    PlayScene.Instance.buttonOffer.SetActive(true);
                 }
                 else
                 {
-                    PlayScene.Instance.buttonOffer.SetActive(value: false);
+                    PlayScene.Instance.buttonOffer.SetActive(false);
                 }
             }
         }
@@ -169,19 +169,16 @@ public class PlayerInfo : MonoBehaviour
         }
         for (int j = 0; j < 5; j++)
         {
-            BOOST_TYPE bOOST_TYPE = (BOOST_TYPE)System.Enum.ToObject(typeof(BOOST_TYPE), j);
-            int item = PlayerPrefs.GetInt(KeyString.KEY_BOOSTER + bOOST_TYPE, 0);
-            m_BoostAmount.Add(item);
+            BOOST_TYPE boostType = (BOOST_TYPE)j;
+            m_BoostAmount.Add(PlayerPrefs.GetInt(KeyString.KEY_BOOSTER + boostType, 0));
         }
         for (int k = 0; k < GlobalConfig.MAX_BALL_SKIN; k++)
         {
-            int item2 = PlayerPrefs.GetInt(KeyString.KEY_BALL_UNLOCKED + k, 0);
-            m_BallUnlocked.Add(item2);
+            m_BallUnlocked.Add(PlayerPrefs.GetInt(KeyString.KEY_BALL_UNLOCKED + k, 0));
         }
         for (int l = 0; l < GlobalConfig.MAX_OFFER_PACK; l++)
         {
-            int item3 = PlayerPrefs.GetInt(KeyString.KEY_OFFER_STATE + l, 0);
-            m_OffersState.Add(item3);
+            m_OffersState.Add(PlayerPrefs.GetInt(KeyString.KEY_OFFER_STATE + l, 0));
         }
         InitNewPlayer();
     }
@@ -190,11 +187,11 @@ public class PlayerInfo : MonoBehaviour
     {
         if (IsOfferAvailable())
         {
-            PlayScene.Instance.buttonOffer.SetActive(value: true);
+            PlayScene.Instance.buttonOffer.SetActive(true);
         }
         else
         {
-            PlayScene.Instance.buttonOffer.SetActive(value: false);
+            PlayScene.Instance.buttonOffer.SetActive(false);
         }
     }
 
@@ -211,8 +208,8 @@ public class PlayerInfo : MonoBehaviour
     {
         for (int i = 0; i < m_BoostAmount.Count; i++)
         {
-            BOOST_TYPE bOOST_TYPE = (BOOST_TYPE)System.Enum.ToObject(typeof(BOOST_TYPE), i);
-            PlayerPrefs.SetInt(KeyString.KEY_BOOSTER + bOOST_TYPE, m_BoostAmount[i]);
+            BOOST_TYPE boostType = (BOOST_TYPE)i;
+            PlayerPrefs.SetInt(KeyString.KEY_BOOSTER + boostType, m_BoostAmount[i]);
         }
     }
 
@@ -287,11 +284,11 @@ public class PlayerInfo : MonoBehaviour
         m_OffersState[id] = 2;
         if (IsOfferAvailable())
         {
-            PlayScene.Instance.buttonOffer.SetActive(value: true);
+            PlayScene.Instance.buttonOffer.SetActive(true);
         }
         else
         {
-            PlayScene.Instance.buttonOffer.SetActive(value: false);
+            PlayScene.Instance.buttonOffer.SetActive(false);
         }
     }
 
@@ -301,11 +298,11 @@ public class PlayerInfo : MonoBehaviour
         m_OffersState[id] = 1;
         if (IsOfferAvailable())
         {
-            PlayScene.Instance.buttonOffer.SetActive(value: true);
+            PlayScene.Instance.buttonOffer.SetActive(true);
         }
         else
         {
-            PlayScene.Instance.buttonOffer.SetActive(value: false);
+            PlayScene.Instance.buttonOffer.SetActive(false);
         }
     }
 

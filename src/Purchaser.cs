@@ -139,15 +139,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
     {
-        bool flag = true;
-        if (flag)
+        Debug.Log("Receipt " + args.purchasedProduct.receipt);
+        if (OnPurchaseSuccess != null)
         {
-            Debug.Log("Receipt " + args.purchasedProduct.receipt);
-            if (OnPurchaseSuccess != null)
-            {
-                OnPurchaseSuccess();
-            }
-            return PurchaseProcessingResult.Complete;
+            OnPurchaseSuccess();
         }
         return PurchaseProcessingResult.Complete;
     }

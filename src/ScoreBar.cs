@@ -22,18 +22,18 @@ public class ScoreBar : MonoBehaviour
 
     private void Update()
     {
-        float t = (float)GManager.Instance.score / (float)star3;
-        float num = 1f;
+        float t = (float)GManager.Instance.score / star3;
+        float speedFactor = 1f;
         if (progressImage.fillAmount > t)
         {
-            num *= 5f;
+            speedFactor *= 5f;
         }
-        float num2 = Mathf.Lerp(progressImage.fillAmount, t, Time.deltaTime * upSpeed * num);
-        if (num2 > 1f)
+        float fill = Mathf.Lerp(progressImage.fillAmount, t, Time.deltaTime * upSpeed * speedFactor);
+        if (fill > 1f)
         {
-            num2 = 1f;
+            fill = 1f;
         }
-        progressImage.fillAmount = num2;
+        progressImage.fillAmount = fill;
     }
 
     public void FirstSetup(int _star2, int _star3)
@@ -73,7 +73,7 @@ public class ScoreBar : MonoBehaviour
             {
                 if (!stars[i].activeInHierarchy)
                 {
-                    stars[i].SetActive(value: true);
+                    stars[i].SetActive(true);
                     if (i == 0)
                     {
                         SoundManager.Instance.PlaySoundFx(SoundName.Star1, 0.5f);
@@ -90,7 +90,7 @@ public class ScoreBar : MonoBehaviour
             }
             else
             {
-                stars[i].SetActive(value: false);
+                stars[i].SetActive(false);
             }
         }
         TextBubbleAnim();

@@ -15,7 +15,7 @@ public class ScoreText : MonoBehaviour
 
     private void Update()
     {
-        if ((bool)m_Renderer)
+        if (m_Renderer)
         {
             for (int i = 0; i < m_Characters.Length; i++)
             {
@@ -41,25 +41,25 @@ public class ScoreText : MonoBehaviour
         }
         for (int i = 0; i < m_Characters.Length; i++)
         {
-            m_Characters[i].gameObject.SetActive(value: false);
+            m_Characters[i].gameObject.SetActive(false);
         }
         if (score > 999)
         {
             score = 999;
         }
         string text = score.ToString();
-        float num = 0f;
+        float width = 0f;
         for (int j = 0; j < text.Length; j++)
         {
-            m_Characters[j].gameObject.SetActive(value: true);
-            m_Characters[j].sprite = m_SpriteList[text[j] - 48];
-            num += m_Characters[j].bounds.size.x;
+            m_Characters[j].gameObject.SetActive(true);
+            m_Characters[j].sprite = m_SpriteList[text[j] - '0'];
+            width += m_Characters[j].bounds.size.x;
         }
-        float num2 = (0f - num) / 2f;
+        float x = -width / 2f;
         for (int k = 0; k < text.Length; k++)
         {
-            m_Characters[k].transform.position = base.transform.position + new Vector3(num2 + m_Characters[k].bounds.size.x / 2f, 0f, 0f);
-            num2 += m_Characters[k].bounds.size.x;
+            m_Characters[k].transform.position = transform.position + new Vector3(x + m_Characters[k].bounds.size.x / 2f, 0f, 0f);
+            x += m_Characters[k].bounds.size.x;
         }
     }
 }

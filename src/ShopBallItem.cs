@@ -41,30 +41,30 @@ public class ShopBallItem : MonoBehaviour
         {
             if (unlockType == BALL_UNLOCK_TYPE.BUY)
             {
-                buttonBuy.SetActive(value: true);
-                buttonWatchAd.SetActive(value: false);
+                buttonBuy.SetActive(true);
+                buttonWatchAd.SetActive(false);
             }
             else
             {
-                buttonBuy.SetActive(value: false);
-                buttonWatchAd.SetActive(value: true);
+                buttonBuy.SetActive(false);
+                buttonWatchAd.SetActive(true);
             }
-            buttonUse.SetActive(value: false);
-            buttonInUse.SetActive(value: false);
+            buttonUse.SetActive(false);
+            buttonInUse.SetActive(false);
         }
         else
         {
-            buttonBuy.SetActive(value: false);
-            buttonWatchAd.SetActive(value: false);
+            buttonBuy.SetActive(false);
+            buttonWatchAd.SetActive(false);
             if (GManager.Instance.playerInfo.m_UsingBall == id)
             {
-                buttonInUse.SetActive(value: true);
-                buttonUse.SetActive(value: false);
+                buttonInUse.SetActive(true);
+                buttonUse.SetActive(false);
             }
             else
             {
-                buttonInUse.SetActive(value: false);
-                buttonUse.SetActive(value: true);
+                buttonInUse.SetActive(false);
+                buttonUse.SetActive(true);
             }
         }
         ballImage.sprite = GManager.Instance.ballSprites[id];
@@ -92,7 +92,7 @@ public class ShopBallItem : MonoBehaviour
         SoundManager.Instance.PlaySoundFx(SoundName.ButtonClick, 1f);
         if (AdmobController.Instance.IsRewardVideoLoaded())
         {
-            AdmobController.Instance.ShowRewardVideo(RewardVideoType.UNLOCK_BALL, base.gameObject);
+            AdmobController.Instance.ShowRewardVideo(RewardVideoType.UNLOCK_BALL, gameObject);
         }
     }
 

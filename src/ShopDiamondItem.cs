@@ -12,8 +12,7 @@ public class ShopDiamondItem : MonoBehaviour
     private void OnEnable()
     {
         value.text = GlobalConfig.IAP_VALUE[id - 1].ToString();
-        string text = null;
-        text = Purchaser.Instance.GetLocalPrice(Purchaser.kProductIDGems[id - 1]);
+        string text = Purchaser.Instance.GetLocalPrice(Purchaser.kProductIDGems[id - 1]);
         if (text != string.Empty && text != "$0.01")
         {
             price.text = text;

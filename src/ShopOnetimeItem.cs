@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 public class ShopOnetimeItem : MonoBehaviour
@@ -27,9 +26,8 @@ public class ShopOnetimeItem : MonoBehaviour
     }
     void OnEnable()
     {
-        String stringPrice = null;      
         // id is 1-based, so it indexes the product and fallback price arrays at id - 1.
-        stringPrice = Purchaser.Instance.GetLocalPrice(Purchaser.kProductIDStarterPacks[id - 1]);        
+        string stringPrice = Purchaser.Instance.GetLocalPrice(Purchaser.kProductIDStarterPacks[id - 1]);        
         // An empty string or "$0.01" counts as no usable store price, so the fixed price is shown
         // instead.
         if (stringPrice != string.Empty && stringPrice!="$0.01")
