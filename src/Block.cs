@@ -143,7 +143,7 @@ public class Block : MonoBehaviour
                     Vector3 eff = this.transform.position;
                     eff.x = 0;
                     eff.z = -5;
-                    GameObject newEffect = SimplePool.Spawn("EffectH", eff , Quaternion.identity);
+                    SimplePool.Spawn("EffectH", eff , Quaternion.identity);
 
                     // The block is marked contacted before the explosion call.
                     this.contacted = true;
@@ -161,7 +161,7 @@ public class Block : MonoBehaviour
                     eff.y = -1;
 				eff.z = -5;
 
-                    GameObject newEffect = SimplePool.Spawn("EffectV", eff, Quaternion.identity);
+                    SimplePool.Spawn("EffectV", eff, Quaternion.identity);
 
                     this.contacted = true;
                     Board.Instance.ExplodeV(this.x, 1);
@@ -175,14 +175,14 @@ public class Block : MonoBehaviour
                     eff.x= 0;
                     eff.z = -5;
 
-                    GameObject newEffect = SimplePool.Spawn("EffectH", eff, Quaternion.identity);
+                    SimplePool.Spawn("EffectH", eff, Quaternion.identity);
 
 
                     eff = this.transform.position;
                     eff.y = -1;
                     eff.z = -5;
 
-                    newEffect = SimplePool.Spawn("EffectV", eff, Quaternion.identity);
+                    SimplePool.Spawn("EffectV", eff, Quaternion.identity);
 
 
                     this.contacted = true;
@@ -194,11 +194,11 @@ public class Block : MonoBehaviour
             case 21:
                 {
                     // destroy current block
-                    GameObject eff = SimplePool.Spawn("EffectBreakViolet", this.transform.position, Quaternion.identity);
+                    SimplePool.Spawn("EffectBreakViolet", this.transform.position, Quaternion.identity);
 
                     this.contacted = true;
 
-                    GameObject ball = SimplePool.Spawn("BallAdd", this.transform.position, Quaternion.identity);
+                    SimplePool.Spawn("BallAdd", this.transform.position, Quaternion.identity);
 
                     Board.Instance.DestroyBlock(this);
 
@@ -226,26 +226,26 @@ public class Block : MonoBehaviour
         {
             case 18:
                 {
-                    GameObject newEffect = SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
+                    SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
                     break;
                 }
 
             case 19:
                 {
-                    GameObject newEffect = SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
+                    SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
                     break;
                 }
 
             case 20:
                 {
-                    GameObject newEffect = SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
+                    SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
                     break;
                 }
 
             case 21:
                 {
                     // destroy current block
-                    GameObject eff = SimplePool.Spawn("EffectBreakViolet", this.transform.position, Quaternion.identity);
+                    SimplePool.Spawn("EffectBreakViolet", this.transform.position, Quaternion.identity);
 
                     break;
                 }
@@ -254,7 +254,7 @@ public class Block : MonoBehaviour
                 {
 
 				
-					GameObject newEffect = SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
+					SimplePool.Spawn("EffectBreakBlue", this.transform.position, Quaternion.identity);
 					break;
                 }
 
@@ -307,7 +307,7 @@ public class Block : MonoBehaviour
                             Vector3 eff = this.transform.position;
                             eff.x = 0;
                             eff.z = -5;
-                            GameObject newEffect = SimplePool.Spawn("EffectHRed", eff, Quaternion.identity);
+                            SimplePool.Spawn("EffectHRed", eff, Quaternion.identity);
 
                             Board.Instance.ExplodeH(this.y, 999);
                             SoundManager.Instance.PlaySoundFx(SoundName.Bomb);
@@ -321,7 +321,7 @@ public class Block : MonoBehaviour
                             eff.y = -1;
                             eff.z = -5;
 
-                            GameObject newEffect = SimplePool.Spawn("EffectVRed", eff, Quaternion.identity);
+                            SimplePool.Spawn("EffectVRed", eff, Quaternion.identity);
 
                             Board.Instance.ExplodeV(this.x, 999);
                             SoundManager.Instance.PlaySoundFx(SoundName.Bomb);
@@ -333,14 +333,14 @@ public class Block : MonoBehaviour
                             eff.x = 0;
                             eff.z = -5;
 
-                            GameObject newEffect = SimplePool.Spawn("EffectHRed", eff, Quaternion.identity);
+                            SimplePool.Spawn("EffectHRed", eff, Quaternion.identity);
 
 
                             eff = this.transform.position;
                             eff.y = -1;
                             eff.z = -5;
 
-                            newEffect = SimplePool.Spawn("EffectVRed", eff, Quaternion.identity);
+                            SimplePool.Spawn("EffectVRed", eff, Quaternion.identity);
 
                             Board.Instance.ExplodeVH(this.x, this.y, 999);
                             SoundManager.Instance.PlaySoundFx(SoundName.Bomb);
@@ -355,7 +355,7 @@ public class Block : MonoBehaviour
                     case 1:
                     case 2:
                         {
-                            GameObject t = SimplePool.Spawn("EffectBreakOrange", this.transform.position, Quaternion.identity);
+                            SimplePool.Spawn("EffectBreakOrange", this.transform.position, Quaternion.identity);
 
                             break;
                         }
@@ -371,9 +371,9 @@ public class Block : MonoBehaviour
                         this.contacted = true;
 
                         // destroy current block
-                        GameObject eff = SimplePool.Spawn("EffectBreakViolet", this.transform.position, Quaternion.identity);
+                        SimplePool.Spawn("EffectBreakViolet", this.transform.position, Quaternion.identity);
 
-                        GameObject ball = SimplePool.Spawn("BallAdd", this.transform.position, Quaternion.identity);
+                        SimplePool.Spawn("BallAdd", this.transform.position, Quaternion.identity);
 
                         Board.Instance.DestroyBlock(this);
 
