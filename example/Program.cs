@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// The start: does the host's part (loads the scene, runs the frames, takes the player's input)
-/// and reads the player's commands from standard input. Argument: the save folder.
+/// Runs the game in a console: does the host's part (loads the scene, runs the frames, takes the
+/// player's input) and reads the player's commands from standard input. Argument: the save folder.
 /// </summary>
 public static class Program
 {

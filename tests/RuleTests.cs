@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on.</summary>
+/// <summary>The rules the features rest on.</summary>
 public class RuleTests : GameTest
 {
     [Fact]

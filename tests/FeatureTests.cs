@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>One test a job of the game, played from the start's commands.</summary>
-public class JobTests : GameTest
+/// <summary>One test a feature of the game, played from the typed commands of example/.</summary>
+public class FeatureTests : GameTest
 {
     [Fact]
     public void FirstStartGivesGemsBoostersTheMenuAndGiftDayOne()
