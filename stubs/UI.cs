@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI, event-system and event types (namespaces UnityEngine.UI,
 // UnityEngine.EventSystems, UnityEngine.Events): held data, and buttons whose onClick the scene
-// wires and the start invokes.
+// wires and example/ invokes.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ using Xunit;
 
 /// <summary>
 /// Starts the game as example/ does, in a save folder of the test's own, and drives it with the
-/// start's typed commands.
+/// same typed commands.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
